@@ -55,7 +55,6 @@ namespace Leap.Timesheet.SqlCeDataAccess
         {
             try {
                 SqlCeDataAdapter da = GetDataAdapter<T>(connection);
-                connection = da.SelectCommand.Connection;
                 SqlCeDataReader dr = da.SelectCommand.ExecuteReader();
                 return Cbo.FillCollection<T>(dr);
             }
